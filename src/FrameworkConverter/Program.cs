@@ -24,7 +24,7 @@ namespace FrameworkConverter
                 string excelFileName = string.Join("_", subPaths) + ".xlsx";
                 string destinationFilePath = Path.Combine(destinationFolder, excelFileName);
                 string json = File.ReadAllText(sourceFilePath);
-                List<Record> records = System.Text.Json.JsonSerializer.Deserialize<List<Record>>(json);
+                List<Record> records = JsonSerializer.Deserialize<List<Record>>(json);
 
                 using (var workbook = new XLWorkbook())
                 {
@@ -95,11 +95,11 @@ namespace FrameworkConverter
                     workbook.SaveAs(destinationFilePath);
                 }
 
-                System.Console.WriteLine("The excel file is generated successfully.");
+                Console.WriteLine("The excel file is generated successfully.");
             }
             catch (Exception ex)
             {
-                System.Console.WriteLine(ex);
+                Console.WriteLine(ex);
             }
 
             Console.ReadKey();
