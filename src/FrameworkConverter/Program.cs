@@ -18,7 +18,7 @@ namespace FrameworkConverter
                 string sourceFilePath = ConfigurationManager.AppSettings["SourceFile"];
                 string destinationFolder = ConfigurationManager.AppSettings["DestinationFolder"];
 
-                List<string> subPaths = sourceFilePath.Split(Path.DirectorySeparatorChar).ToList().Last().Split('.').ToList();
+                List<string> subPaths = sourceFilePath.Split(Path.DirectorySeparatorChar).Last().Split('.').ToList();
                 subPaths.Remove(subPaths.Last());
 
                 string excelFileName = string.Join("_", subPaths) + ".xlsx";
